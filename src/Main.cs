@@ -63,8 +63,8 @@ namespace WordReport
 
             // 公共变量赋值
             string srcFile = dir + (isInteTest == false ? "Template/Style.docx" : "Template/Style.docx");
-            string tempFile = dir + "Template/" + ConstText.get(isInteTest ? TextId.InteFile : TextId.UnitFile);
-            string copyedFile = dir + "Report/" + ConstText.get(isInteTest ? TextId.InteFile : TextId.UnitFile);
+            string tempFile = dir + "Template/" + ConstText.get(isInteTest ? TextId.IntegrationReport : TextId.DUnitTestReport);
+            string copyedFile = dir + "Report/" + ConstText.get(isInteTest ? TextId.IntegrationReport : TextId.DUnitTestReport);
 
             // Styles and table templates are loaded before any data. Any failure stops the run
             // before the report file is overwritten.

@@ -134,8 +134,8 @@ namespace WordReport
             // description are read from the following lines.
             var descArray = caseItem.desc.Split('\n');
             string name = descArray.Length > 0 ? descArray[0] : "";
-            // GetTestTechName always returns true in its shown code, so the else branch is the one
-            // taken.
+            // GetTestTechName returns false when the first line names no technique; then that line
+            // is the technique and the second the description.
             bool isName = TestTech.GetTestTechName(ref name);
             string testTechName=null, caseDesc=null;
             if (isName == false)
@@ -156,10 +156,10 @@ namespace WordReport
                                                             new ReplacePair("case_desc", caseDesc) };
             WordTable.ReplaceText(newTable, replacePair);
 
-            // Only In and Parameter variables with a non-empty expected input get a row.
+            // Only LocalInput and Parameter variables with a non-empty expected input get a row.
             foreach (VariableItem var in caseItem.varList)
             {
-                if (var.type == CaseVarType.In || var.type == CaseVarType.Parameter)
+                if (var.type == CaseVarType.LocalInput || var.type == CaseVarType.Parameter)
                 {
                     if (var.eInput.Length > 0)
                     {

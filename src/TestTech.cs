@@ -9,8 +9,8 @@ namespace WordReport
         static string[] TestTechName = { "等价类划分法", "边界值分析法", "决策表法", "错误猜测法", "结构分析法" };
         static string[] TestTechNameShort = { "等", "边", "决", "错", "结" };
         /// <summary>
-        /// Matches a full name first, then expands a one-character short name to its full name. An
-        /// empty string becomes the first name.
+        /// Matches a full name first, then expands a one-character short name to its full name, and
+        /// returns whether either was found. An empty string becomes the first name.
         /// </summary>
         public static bool GetTestTechName(ref string text)
         {
@@ -35,8 +35,8 @@ namespace WordReport
 
             // 没找到
             if (text.Length == 0) text = TestTechName[0];
-            // Unrecognised text is left as it was, but the method still returns true.
-            return true;
+            // Unrecognised text is left as it was, and the method returns false.
+            return false;
         }
     }
 }

@@ -319,6 +319,11 @@ namespace WordReport
             }
         }
     }
+    class WordTableItem
+    {
+        public Table table;
+        public TableRow templRow;
+    }
     class ReplacePair
     {
         public string old;
