@@ -2,7 +2,6 @@
 // It only lays out a workspace for WordReport: sample result files under Data/, the templates it
 // ships under Template/, an empty Report/ and Attribute/vttt.t.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnitTestTool
@@ -33,37 +32,30 @@ namespace UnitTestTool
             return 0;
         }
 
-        static Variable Var(string name, VarKind kind, string eInput, string eOutput = "", string aOutput = "")
-        {
-            return new Variable { Name = name, Kind = kind, EInput = eInput, EOutput = eOutput, AOutput = aOutput };
-        }
-
         static ClassRecord Calculator()
         {
             var add = new Function { Name = "Add", BranchCoverRate = 50 };
             add.Codes.Add(new CaseCode { Input = { "a = 1;", "b = 2;" }, Cases = {
                 new Case { Desc = "等\n等价类划分法\n两个正数相加", Vars = {
-                    Var("a", VarKind.Parameter, "1"), Var("b", VarKind.Parameter, "2"),
-                    Var("return", VarKind.Return, "", "3", "3") } },
+                    Variable.Of("a", VarKind.Parameter, "1"), Variable.Of("b", VarKind.Parameter, "2"),
+                    Variable.Of("return", VarKind.Return, "", "3", "3") } },
                 new Case { Desc = "边\n边界值分析法\n加到最大值", Vars = {
-                    Var("a", VarKind.Parameter, "2147483646"), Var("b", VarKind.Parameter, "1"),
-                    Var("return", VarKind.Return, "", "2147483647", "2147483647") } } } });
+                    Variable.Of("a", VarKind.Parameter, "2147483646"), Variable.Of("b", VarKind.Parameter, "1"),
+                    Variable.Of("return", VarKind.Return, "", "2147483647", "2147483647") } } } });
             add.Codes.Add(new CaseCode { Input = { "a = -1;", "b = 1;" }, Cases = {
                 new Case { Desc = "等\n等价类划分法\n正负相加", Vars = {
-                    Var("a", VarKind.Parameter, "-1"), Var("b", VarKind.Parameter, "1"),
-                    Var("g_count", VarKind.Global, "", "1", "1"),
-                    Var("return", VarKind.Return, "", "0", "0") } } } });
+                    Variable.Of("a", VarKind.Parameter, "-1"), Variable.Of("b", VarKind.Parameter, "1"),
+                    Variable.Of("g_count", VarKind.Global, "", "1", "1"),
+                    Variable.Of("return", VarKind.Return, "", "0", "0") } } } });
 
             var divide = new Function { Name = "Divide", SentenceCoverRate = 80, McdcCoverRate = 75 };
             divide.Codes.Add(new CaseCode { Input = { "x = 7;", "y = 0;" }, Cases = {
                 new Case { FailedCount = 1, Desc = "错误猜测\n除数为零", Vars = {
-                    Var("x", VarKind.LocalInput, "7"), Var("y", VarKind.LocalInput, "0"),
-                    Var("log_error", VarKind.Mock, "-1"),
-                    Var("return", VarKind.Return, "", "-1", "0") } } } });
+                    Variable.Of("x", VarKind.LocalInput, "7"), Variable.Of("y", VarKind.LocalInput, "0"),
+                    Variable.Of("log_error", VarKind.Mock, "-1"),
+                    Variable.Of("return", VarKind.Return, "", "-1", "0") } } } });
 
-            var cls = new ClassRecord { Name = "Calculator" };
-            cls.Functions.AddRange(new List<Function> { add, divide });
-            return cls;
+            return new ClassRecord { Name = "Calculator", Functions = { add, divide } };
         }
     }
 }

@@ -14,6 +14,11 @@ namespace UnitTestTool
     {
         public string Name, DataType = "int", EInput = "", EOutput = "", AOutput = "";
         public VarKind Kind;
+
+        public static Variable Of(string name, VarKind kind, string eInput, string eOutput = "", string aOutput = "")
+        {
+            return new Variable { Name = name, Kind = kind, EInput = eInput, EOutput = eOutput, AOutput = aOutput };
+        }
     }
 
     public class Case

@@ -29,11 +29,6 @@ namespace WordReport.Tests
             Directory.Delete(dir, true);
         }
 
-        static Variable Var(string name, VarKind kind, string eInput, string eOutput = "", string aOutput = "")
-        {
-            return new Variable { Name = name, Kind = kind, EInput = eInput, EOutput = eOutput, AOutput = aOutput };
-        }
-
         static ClassRecord OneCase(string className, string function, string desc, params Variable[] vars)
         {
             var cls = new ClassRecord { Name = className };
@@ -68,7 +63,8 @@ namespace WordReport.Tests
         public void UnitReportHasHeadingsCaseTablesAndSummary()
         {
             var cls = OneCase("Calc", "Add", "等\n等价类划分法\n两数相加",
-                Var("a", VarKind.Parameter, "1"), Var("g", VarKind.Global, "5"), Var("r", VarKind.Return, "", "3", "4"));
+                Variable.Of("a", VarKind.Parameter, "1"), Variable.Of("g", VarKind.Global, "5"),
+                Variable.Of("r", VarKind.Return, "", "3", "4"));
             cls.Functions[0].Codes.Add(new CaseCode { Cases = { new Case { FailedCount = 1 } } });
             cls.Functions[0].BranchCoverRate = 50;
             ResultFile.Write(dir + "Data/Calc.dat", cls);
@@ -100,14 +96,15 @@ namespace WordReport.Tests
         [Fact]
         public void OlderResultFilesLoadBesideCurrentOnes()
         {
-            foreach (int ver in new[] { 4410, 4411, ResultFile.CurrentVersion })
-                ResultFile.Write(dir + "Data/V" + ver + ".dat",
-                    OneCase("V" + ver, "F" + ver, "", Var("p", VarKind.Parameter, "1"), Var("r", VarKind.Return, "", "2", "2")), ver);
+            var versions = new[] { 4410, 4411, ResultFile.CurrentVersion };
+            foreach (int ver in versions)
+                ResultFile.Write(dir + "Data/V" + ver + ".dat", OneCase("V" + ver, "F" + ver, "",
+                    Variable.Of("p", VarKind.Parameter, "1"), Variable.Of("r", VarKind.Return, "", "2", "2")), ver);
 
             var lines = Report();
 
-            Assert.Equal(3, lines.Count(l => l == "1 | F4410 | 1 | 0 | 100% | 100% | 100%" ||
-                l == "1 | F4411 | 1 | 0 | 100% | 100% | 100%" || l == "1 | F4602 | 1 | 0 | 100% | 100% | 100%"));
+            foreach (int ver in versions)
+                Assert.Contains("1 | F" + ver + " | 1 | 0 | 100% | 100% | 100%", lines);
             Assert.Equal(2, lines.Count(l => l == "p |  | 1"));
             Assert.Equal(1, lines.Count(l => l == "p | int | 1"));
         }
@@ -132,7 +129,7 @@ namespace WordReport.Tests
         public void CaseDescWithUnknownFirstLineAndMockVariables()
         {
             ResultFile.Write(dir + "Data/Calc.dat", OneCase("Calc", "Div", "错误猜测\n输入为空",
-                Var("m1", VarKind.Mock, "1", "9"), Var("x", VarKind.LocalInput, "7", "8"), Var("m2", VarKind.Mock, "2")));
+                Variable.Of("m1", VarKind.Mock, "1", "9"), Variable.Of("x", VarKind.LocalInput, "7", "8"), Variable.Of("m2", VarKind.Mock, "2")));
 
             var lines = Report();
 
