@@ -82,6 +82,7 @@ namespace UnitTestTool
 
             // Stat data: the counts follow from the cases; the other counters are zero.
             List<Case> cases = f.Codes.SelectMany(c => c.Cases).ToList();
+            List<int> failedCases = Enumerable.Range(0, cases.Count).Where(i => cases[i].FailedCount > 0).ToList();
             w.Write(cases.Count);
             w.Write(f.Codes.Count);
             w.Write(cases.Count);
@@ -96,8 +97,7 @@ namespace UnitTestTool
             w.Write(f.UserName);
             w.Write(f.CreateTime);
             w.Write(f.CreateTime);
-            w.Write(cases.Any(c => c.FailedCount > 0) ? "FAIL" : "PASS");
-            List<int> failedCases = Enumerable.Range(0, cases.Count).Where(i => cases[i].FailedCount > 0).ToList();
+            w.Write(failedCases.Count > 0 ? "FAIL" : "PASS");
             w.Write(failedCases.Count);
             foreach (int i in failedCases) w.Write(i);
             Reserved(w, ver);
@@ -135,7 +135,7 @@ namespace UnitTestTool
                 Reserved(w, ver);
             }
             if (ver < 4602) return;
-            w.Write(cases.Any(c => c.FailedCount > 0) ? "assertion failed" : "");
+            w.Write(failedCases.Count > 0 ? "assertion failed" : "");
             Reserved(w, ver);
         }
 
