@@ -102,6 +102,7 @@ namespace WordReport
         FileNotFound,
         DirNotFound,
         FileUsing,
+        WriteFailed,
         Nothing
     }
 

@@ -45,6 +45,7 @@ namespace WordReport
 
             System.IO.StreamReader sr = new System.IO.StreamReader(file, System.Text.Encoding.Default);
             String line = sr.ReadLine();
+            sr.Close();
             if (line == null) return false;
 
             return line == "1";
@@ -91,15 +92,16 @@ namespace WordReport
                 reportData.body = body;
                 reportData.dir = dir;
 
-                // Errors while writing are swallowed, so a partly written report may remain in
-                // place.
+                // An error while writing is shown in a message box; the partly written report
+                // remains in place.
                 try
                 {
                     reportData.WriteReport();
                     doc.Close();
                 }
-                catch
+                catch (Exception e)
                 {
+                    MessageBox.Show(String.Format(ConstText.get(TextId.WriteFailed), copyedFile, e.Message));
                 }
             }
         }

@@ -79,6 +79,7 @@ namespace WordReport
                 text += line;
                 line = sr.ReadLine();
             }
+            sr.Close();
             return text;
         }
     }

@@ -355,8 +355,10 @@ namespace WordReport
                 // on a machine with the same code page as the writer.
                 BinaryReaderEx br = new BinaryReaderEx(fs, Encoding.Default);
                            
-                // Files whose first four bytes do not match the mark are rejected before anything
-                // else is read, which is how unrelated files in the folder are skipped.
+                // Files shorter than the mark, or whose first four bytes do not match it, are
+                // rejected before anything else is read, which is how unrelated files in the folder
+                // are skipped.
+                if (fs.Length < 4) return false;
                 int HEAD_MARK = br.ReadInt32();
                 if (HEAD_MARK != 0x06678699) return false;
 

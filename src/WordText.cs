@@ -107,10 +107,11 @@ namespace WordReport
 
                                     int style = (int)getStyleId(styleName);
                                     // Run styles are numbered after ParagraphCount, so Text (7)
-                                    // maps to slot 0 and TextRed (12) to slot 5.
+                                    // maps to slot 0 and TextRed (12) to slot 5; a name that is
+                                    // no run style gives a negative slot and is skipped.
                                     style -= (int)StyleId.ParagraphCount;
 
-                                    RunStyleArray.SetValue(newRun, style);
+                                    if (style >= 0) RunStyleArray.SetValue(newRun, style);
                                 }                                    
                             }
                         }

@@ -5,6 +5,7 @@ using System.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
+using System.Windows.Forms;
 using UnitTestTool;
 using Xunit;
 
@@ -113,6 +114,7 @@ namespace WordReport.Tests
         public void DataFolderIsReadInDepthSkippingForeignFilesAndNumberingOnlyClassesWithFunctions()
         {
             File.WriteAllText(dir + "Data/readme.txt", "not a result file");
+            File.WriteAllText(dir + "Data/empty.txt", "");
             ResultFile.Write(dir + "Data/Empty.dat", new ClassRecord { Name = "Empty" });
             Directory.CreateDirectory(dir + "Data/sub/deep");
             ResultFile.Write(dir + "Data/sub/deep/Calc.dat", OneCase("Calc", "Add", ""));
@@ -123,6 +125,32 @@ namespace WordReport.Tests
             Assert.DoesNotContain(lines, l => l.EndsWith(". Empty"));
             Assert.Equal(new[] { "类名 | Empty", "序号 | 函数 | 用例数 | 失败数 | 语句覆盖率 | 分支覆盖率 | MC/DC覆盖率", "" },
                 After(lines, "被测函数列表：", 3));
+        }
+
+        [Fact]
+        public void AnErrorWhileWritingIsShownInAMessageBox()
+        {
+            var cls = OneCase("Calc", "Add", "");
+            cls.Functions[0].CreateTime = "2026/12/01";
+            ResultFile.Write(dir + "Data/Calc.dat", cls);
+
+            // The box is modal, so a timer on this thread closes it from within its message loop.
+            var shown = new List<string>();
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        shown.Add(box.GetType().Name);
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                ReportMaker.Make(dir);
+            }
+
+            Assert.Single(shown);
         }
 
         [Fact]
