@@ -135,14 +135,14 @@ namespace WordReport.Tests
             ResultFile.Write(dir + "Data/Calc.dat", cls);
 
             // The box is modal, so a timer on this thread closes it from within its message loop.
-            var shown = new List<string>();
+            int shown = 0;
             using (var timer = new Timer { Interval = 100 })
             {
                 timer.Tick += (sender, e) =>
                 {
                     foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
                     {
-                        shown.Add(box.GetType().Name);
+                        shown++;
                         box.Close();
                     }
                 };
@@ -150,7 +150,7 @@ namespace WordReport.Tests
                 ReportMaker.Make(dir);
             }
 
-            Assert.Single(shown);
+            Assert.Equal(1, shown);
         }
 
         [Fact]
