@@ -69,17 +69,17 @@ namespace WordReport
             public String testState;        // 软件状态
             public List<int> failedCaseList;// 需修改用例
 			
-			private String reverse01;       // 保留
-			private String reverse02;       // 保留
-			private String reverse03;       // 保留
-			private String reverse04;       // 保留
-			private String reverse05;       // 保留
+			private String reserved01;      // 保留
+			private String reserved02;      // 保留
+			private String reserved03;      // 保留
+			private String reserved04;      // 保留
+			private String reserved05;      // 保留
 			
-			private int reverse11;			// 保留
-			private int reverse12;			// 保留
-			private int reverse13;			// 保留
-			private int reverse14;			// 保留
-			private int reverse15;			// 保留
+			private int reserved11;			// 保留
+			private int reserved12;			// 保留
+			private int reserved13;			// 保留
+			private int reserved14;			// 保留
+			private int reserved15;			// 保留
 			
 
 			public void Load(BinaryReaderEx br, int ver)
@@ -149,17 +149,17 @@ namespace WordReport
  				// The reserved strings and integers are read only to advance the stream past them;
  				// the field order here must match the writer exactly, five strings then five
  				// integers.
- 				reverse01 = br.ReadString();
-				reverse02 = br.ReadString();
-				reverse03 = br.ReadString();
-				reverse04 = br.ReadString();
-				reverse05 = br.ReadString();
+ 				reserved01 = br.ReadString();
+				reserved02 = br.ReadString();
+				reserved03 = br.ReadString();
+				reserved04 = br.ReadString();
+				reserved05 = br.ReadString();
 				
-				reverse11 = br.ReadInt32();
-				reverse12 = br.ReadInt32();
-				reverse13 = br.ReadInt32();
-				reverse14 = br.ReadInt32();
-				reverse15 = br.ReadInt32();
+				reserved11 = br.ReadInt32();
+				reserved12 = br.ReadInt32();
+				reserved13 = br.ReadInt32();
+				reserved14 = br.ReadInt32();
+				reserved15 = br.ReadInt32();
 			}
 		}
 
@@ -180,17 +180,17 @@ namespace WordReport
 			
 			public String failedMsg;    // 执行失败的消息
 			
-			private String reverse01;		// 保留
-			private String reverse02;		// 保留
-			private String reverse03;		// 保留
-			private String reverse04;		// 保留
-			private String reverse05;		// 保留
+			private String reserved01;		// 保留
+			private String reserved02;		// 保留
+			private String reserved03;		// 保留
+			private String reserved04;		// 保留
+			private String reserved05;		// 保留
 			
-			private int reverse11;			// 保留
-			private int reverse12;			// 保留
-			private int reverse13;			// 保留
-			private int reverse14;			// 保留
-			private int reverse15;			// 保留
+			private int reserved11;			// 保留
+			private int reserved12;			// 保留
+			private int reserved13;			// 保留
+			private int reserved14;			// 保留
+			private int reserved15;			// 保留
 			
             public void Load(BinaryReaderEx br, int ver)
             {
@@ -222,17 +222,17 @@ namespace WordReport
  
  				failedMsg = br.ReadString();
  
-				reverse01 = br.ReadString();
-				reverse02 = br.ReadString();
-				reverse03 = br.ReadString();
-				reverse04 = br.ReadString();
-				reverse05 = br.ReadString();
+				reserved01 = br.ReadString();
+				reserved02 = br.ReadString();
+				reserved03 = br.ReadString();
+				reserved04 = br.ReadString();
+				reserved05 = br.ReadString();
 				
-				reverse11 = br.ReadInt32();
-				reverse12 = br.ReadInt32();
-				reverse13 = br.ReadInt32();
-				reverse14 = br.ReadInt32();
-				reverse15 = br.ReadInt32();
+				reserved11 = br.ReadInt32();
+				reserved12 = br.ReadInt32();
+				reserved13 = br.ReadInt32();
+				reserved14 = br.ReadInt32();
+				reserved15 = br.ReadInt32();
             }
         }
 
@@ -257,17 +257,17 @@ namespace WordReport
             public int caseCount;               // 总用例数
             public int failAssertCount;         // 失败次数
             
-			private String reverse01;		// 保留
-			private String reverse02;		// 保留
-			private String reverse03;		// 保留
-			private String reverse04;		// 保留
-			private String reverse05;		// 保留
+			private String reserved01;		// 保留
+			private String reserved02;		// 保留
+			private String reserved03;		// 保留
+			private String reserved04;		// 保留
+			private String reserved05;		// 保留
 			
-			private int reverse11;			// 保留
-			private int reverse12;			// 保留
-			private int reverse13;			// 保留
-			private int reverse14;			// 保留
-			private int reverse15;			// 保留
+			private int reserved11;			// 保留
+			private int reserved12;			// 保留
+			private int reserved13;			// 保留
+			private int reserved14;			// 保留
+			private int reserved15;			// 保留
 
             public void Load(BinaryReaderEx br, int ver)
             {
@@ -307,17 +307,17 @@ namespace WordReport
 
  				if (ver < 4602) return;
  
-				reverse01 = br.ReadString();
-				reverse02 = br.ReadString();
-				reverse03 = br.ReadString();
-				reverse04 = br.ReadString();
-				reverse05 = br.ReadString();
+				reserved01 = br.ReadString();
+				reserved02 = br.ReadString();
+				reserved03 = br.ReadString();
+				reserved04 = br.ReadString();
+				reserved05 = br.ReadString();
 				
-				reverse11 = br.ReadInt32();
-				reverse12 = br.ReadInt32();
-				reverse13 = br.ReadInt32();
-				reverse14 = br.ReadInt32();
-				reverse15 = br.ReadInt32();
+				reserved11 = br.ReadInt32();
+				reserved12 = br.ReadInt32();
+				reserved13 = br.ReadInt32();
+				reserved14 = br.ReadInt32();
+				reserved15 = br.ReadInt32();
             }
             
         }
@@ -484,17 +484,17 @@ namespace WordReport
             public String dataType;     			// 数据类型(加入pointer类型0905)
             public String dataTypeOrig;  			// 原始数据类型(加入pointer类型0905)
             
-			private String reverse01;				// 保留
-			private String reverse02;				// 保留
-			private String reverse03;				// 保留
-			private String reverse04;				// 保留
-			private String reverse05;				// 保留
+			private String reserved01;				// 保留
+			private String reserved02;				// 保留
+			private String reserved03;				// 保留
+			private String reserved04;				// 保留
+			private String reserved05;				// 保留
 			
-			private int reverse11;					// 保留
-			private int reverse12;					// 保留
-			private int reverse13;					// 保留
-			private int reverse14;					// 保留
-			private int reverse15;					// 保留
+			private int reserved11;					// 保留
+			private int reserved12;					// 保留
+			private int reserved13;					// 保留
+			private int reserved14;					// 保留
+			private int reserved15;					// 保留
             
             public void Load(BinaryReaderEx br, int ver)
             {
@@ -512,17 +512,17 @@ namespace WordReport
 				dataType = br.ReadString();
 				dataTypeOrig = br.ReadString();
  
-				reverse01 = br.ReadString();
-				reverse02 = br.ReadString();
-				reverse03 = br.ReadString();
-				reverse04 = br.ReadString();
-				reverse05 = br.ReadString();
+				reserved01 = br.ReadString();
+				reserved02 = br.ReadString();
+				reserved03 = br.ReadString();
+				reserved04 = br.ReadString();
+				reserved05 = br.ReadString();
 				
-				reverse11 = br.ReadInt32();
-				reverse12 = br.ReadInt32();
-				reverse13 = br.ReadInt32();
-				reverse14 = br.ReadInt32();
-				reverse15 = br.ReadInt32();
+				reserved11 = br.ReadInt32();
+				reserved12 = br.ReadInt32();
+				reserved13 = br.ReadInt32();
+				reserved14 = br.ReadInt32();
+				reserved15 = br.ReadInt32();
 			}
 		}
         
@@ -532,17 +532,17 @@ namespace WordReport
             public String desc;         // 用例说明
             public List<VariableItem> varList;// 用例列表
 
-			private String reverse01;		// 保留
-			private String reverse02;		// 保留
-			private String reverse03;		// 保留
-			private String reverse04;		// 保留
-			private String reverse05;		// 保留
+			private String reserved01;		// 保留
+			private String reserved02;		// 保留
+			private String reserved03;		// 保留
+			private String reserved04;		// 保留
+			private String reserved05;		// 保留
 			
-			private int reverse11;			// 保留
-			private int reverse12;			// 保留
-			private int reverse13;			// 保留
-			private int reverse14;			// 保留
-			private int reverse15;			// 保留
+			private int reserved11;			// 保留
+			private int reserved12;			// 保留
+			private int reserved13;			// 保留
+			private int reserved14;			// 保留
+			private int reserved15;			// 保留
             
             public void Load(BinaryReaderEx br, int ver)
             {
@@ -560,17 +560,17 @@ namespace WordReport
 
  				if (ver < 4602) return;
  
-				reverse01 = br.ReadString();
-				reverse02 = br.ReadString();
-				reverse03 = br.ReadString();
-				reverse04 = br.ReadString();
-				reverse05 = br.ReadString();
+				reserved01 = br.ReadString();
+				reserved02 = br.ReadString();
+				reserved03 = br.ReadString();
+				reserved04 = br.ReadString();
+				reserved05 = br.ReadString();
 				
-				reverse11 = br.ReadInt32();
-				reverse12 = br.ReadInt32();
-				reverse13 = br.ReadInt32();
-				reverse14 = br.ReadInt32();
-				reverse15 = br.ReadInt32();
+				reserved11 = br.ReadInt32();
+				reserved12 = br.ReadInt32();
+				reserved13 = br.ReadInt32();
+				reserved14 = br.ReadInt32();
+				reserved15 = br.ReadInt32();
             }
         }
         
@@ -585,17 +585,17 @@ namespace WordReport
             public List<String> end;
             public List<CaseItem> caseList;
 
-			private String reverse01;		// 保留
-			private String reverse02;		// 保留
-			private String reverse03;		// 保留
-			private String reverse04;		// 保留
-			private String reverse05;		// 保留
+			private String reserved01;		// 保留
+			private String reserved02;		// 保留
+			private String reserved03;		// 保留
+			private String reserved04;		// 保留
+			private String reserved05;		// 保留
 			
-			private int reverse11;			// 保留
-			private int reverse12;			// 保留
-			private int reverse13;			// 保留
-			private int reverse14;			// 保留
-			private int reverse15;			// 保留
+			private int reserved11;			// 保留
+			private int reserved12;			// 保留
+			private int reserved13;			// 保留
+			private int reserved14;			// 保留
+			private int reserved15;			// 保留
             
             public void Load(BinaryReaderEx br, int ver)
             {
@@ -626,17 +626,17 @@ namespace WordReport
 
  				if (ver < 4602) return;
  
-				reverse01 = br.ReadString();
-				reverse02 = br.ReadString();
-				reverse03 = br.ReadString();
-				reverse04 = br.ReadString();
-				reverse05 = br.ReadString();
+				reserved01 = br.ReadString();
+				reserved02 = br.ReadString();
+				reserved03 = br.ReadString();
+				reserved04 = br.ReadString();
+				reserved05 = br.ReadString();
 				
-				reverse11 = br.ReadInt32();
-				reverse12 = br.ReadInt32();
-				reverse13 = br.ReadInt32();
-				reverse14 = br.ReadInt32();
-				reverse15 = br.ReadInt32();
+				reserved11 = br.ReadInt32();
+				reserved12 = br.ReadInt32();
+				reserved13 = br.ReadInt32();
+				reserved14 = br.ReadInt32();
+				reserved15 = br.ReadInt32();
             }
         }
         
