@@ -51,9 +51,8 @@ namespace WordReport
             return line == "1";
         }
 
-        public static void Make(string _dir)
+        public static void Make(string dir)
         {
-            string dir = _dir;
             if (dir.Length == 0) dir = AppDomain.CurrentDomain.BaseDirectory;
             // Guarantees a trailing separator, because paths below are built by plain
             // concatenation.

@@ -122,7 +122,7 @@ namespace WordReport
             if (table == null) return;
             Table newTable = table.table.Clone() as Table;
 
-            string caseName = String.Format("{0}-{1}", funcItem.name, caseIndex.ToString());
+            string caseName = String.Format("{0}-{1}", funcItem.name, caseIndex);
 
             // createTime is expected as "Y-M-D|...". The part before '|' is rejoined with dots, so
             // "2020-01-05|x" becomes "2020.01.05". A value with fewer than two '-' throws.
@@ -232,8 +232,6 @@ namespace WordReport
                     MockList.Add(paragraph);
                     Mock = true;
                 }
-
-                text = "";
             }
             if (Mock)
                 WordTable.ReplaceTextToParagraph(newTable, "{Mock}", MockList);

@@ -93,7 +93,7 @@ namespace WordReport
                 sentenceCount = br.ReadInt32();
                 coveredSentenceCount = br.ReadInt32();
                 
-                branchCount = br.ReadInt32();;
+                branchCount = br.ReadInt32();
                 coveredBranchCount = br.ReadInt32();
                 conditionValueCount = br.ReadInt32();
                 coveredConditionValueCount = br.ReadInt32();
@@ -363,10 +363,9 @@ namespace WordReport
                 if (HEAD_MARK != 0x06678699) return false;
 
                 int ver = br.ReadInt32();
-                int overTime = 0;
-                // Eight integers of header follow the version; only the stream advance matters, so
-                // the loop keeps just the last value and discards the rest.
-                for( int i = 0 ; i < 8 ; ++ i) overTime = br.ReadInt32();
+                // Eight integers of header follow the version; they are read only to advance the
+                // stream.
+                for( int i = 0 ; i < 8 ; ++ i) br.ReadInt32();
                 
                 ClassItem cls = new ClassItem();
                 // A file holds exactly one class record; any bytes after it are ignored.
@@ -653,7 +652,7 @@ namespace WordReport
                 string text = "";
                 foreach (char ch in str) 
                 {
-                    int num = (int) ch;
+                    int num = ch;
                     // Keeps tab (9), line feed (10) and carriage return (13) and drops every other
                     // code below 32, so multi-line text keeps its line breaks while stray control
                     // bytes in stored strings cannot reach the report.

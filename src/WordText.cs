@@ -83,7 +83,7 @@ namespace WordReport
                                 Paragraph newParagraph = paragraph.Clone() as Paragraph;
                                 newParagraph.RemoveAllChildren<Run>();
 
-                                int style = (int)getStyleId(styleName);
+                                int style = getStyleId(styleName);
                                 ParagraphStyleArray.SetValue(newParagraph, style);
 
                                 // The '@' search starts past the '$', so "$Title$abc@" stores
@@ -105,7 +105,7 @@ namespace WordReport
                                     Run newRun = run.Clone() as Run;
                                     newRun.RemoveAllChildren<Text>();
 
-                                    int style = (int)getStyleId(styleName);
+                                    int style = getStyleId(styleName);
                                     // Run styles are numbered after ParagraphCount, so Text (7)
                                     // maps to slot 0 and TextRed (12) to slot 5; a name that is
                                     // no run style gives a negative slot and is skipped.
@@ -128,7 +128,7 @@ namespace WordReport
 
             // A style absent from the template asserts in debug builds and falls back to an
             // unformatted paragraph in release builds.
-            Paragraph paragraph = ParagraphStyleArray.GetValue((int)style) as Paragraph;
+            Paragraph paragraph = ParagraphStyleArray[(int)style];
             System.Diagnostics.Debug.Assert(paragraph != null);
             if (paragraph != null)
                 styleParagraph = paragraph.Clone() as Paragraph;
@@ -145,7 +145,7 @@ namespace WordReport
             // Passing a paragraph style gives a negative index here, so only run StyleIds belong
             // in this call.
             int index = (int)style - (int)StyleId.ParagraphCount;
-            Run run = RunStyleArray.GetValue(index) as Run;
+            Run run = RunStyleArray[index];
             System.Diagnostics.Debug.Assert(run != null);
             if (run != null)
                 styleRun = run.Clone() as Run;
