@@ -62,7 +62,7 @@ namespace WordReport
             bool isInteTest = IsIntegrationTest(dir);
 
             // 公共变量赋值
-            string srcFile = dir + (isInteTest == false ? "Template/Style.docx" : "Template/Style.docx");
+            string srcFile = dir + "Template/Style.docx";
             string tempFile = dir + "Template/" + ConstText.get(isInteTest ? TextId.IntegrationReport : TextId.DUnitTestReport);
             string copyedFile = dir + "Report/" + ConstText.get(isInteTest ? TextId.IntegrationReport : TextId.DUnitTestReport);
 
