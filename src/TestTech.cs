@@ -15,7 +15,7 @@ namespace WordReport
         public static bool GetTestTechName(ref string text)
         {
             // 查找全名
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)TestTechId.Count; i++)
             {
                 if (text == TestTechName[i])
                 {
@@ -24,7 +24,7 @@ namespace WordReport
             }
 
             // 查找简写
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < (int)TestTechId.Count; i++)
             {
                 if (text == TestTechNameShort[i])
                 {
